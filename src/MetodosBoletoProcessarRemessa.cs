@@ -81,7 +81,7 @@ namespace MetodosBoletosNetCoreVFP
         /// Passed to the library with a direct cast to TipoArquivo, so the numbers must match that
         /// enum's values.
         /// </summary>
-        [Description("Tipo Arquivo de Remessa : 1-CNAB240, 2-CNAB400")]
+        [Description("Tipo Arquivo de Remessa : 0-CNAB240, 1-CNAB400")]
         public int TipoArquivoRemessa
         {
             get { return _tipoArquivoRemessa; }

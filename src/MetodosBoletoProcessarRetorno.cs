@@ -48,7 +48,7 @@ namespace MetodosBoletosNetCoreVFP
         /// <summary>
         /// The value is cast directly to TipoArquivo. ProcessarArquivoRetorno accepts only 0 and 1.
         /// </summary>
-        [Description("Tipo Arquivo de Retorno : 1-CNAB240, 2-CNAB400")]
+        [Description("Tipo Arquivo de Retorno : 0-CNAB240, 1-CNAB400")]
         public int TipoArquivoRetorno
         {
             get { return _tipoArquivoRetorno; }
