@@ -25,21 +25,22 @@ namespace BoletoNetCore
 
         public void GerarArquivoRemessa(Boletos boletos, Stream arquivo)
         {
-            var linhas = _tipo == TipoArquivo.CNAB400 ? Cnab400(boletos)
-                : _tipo == TipoArquivo.CNAB240 ? Cnab240(boletos)
+            var agora = DateTime.Now;
+            var linhas = _tipo == TipoArquivo.CNAB400 ? Cnab400(boletos, agora)
+                : _tipo == TipoArquivo.CNAB240 ? Cnab240(boletos, agora)
                 : throw new Exception($"Tipo de arquivo de remessa {(int)_tipo} não implementado.");
             var bytes = Encoding.ASCII.GetBytes(string.Concat(linhas.Select(l => l + "\r\n")));
             arquivo.Write(bytes, 0, bytes.Length);
         }
 
-        private List<string> Cnab400(Boletos boletos)
+        private List<string> Cnab400(Boletos boletos, DateTime agora)
         {
             var beneficiario = _banco.Beneficiario;
             var conta = beneficiario.ContaBancaria;
             var linhas = new List<string>
             {
                 "01REMESSA01" + Alfa("COBRANCA", 15) + Num(beneficiario.Codigo, 20) + Alfa(beneficiario.Nome, 30) +
-                Num(_banco.Codigo, 3) + Alfa("BRADESCO", 15) + Data(DateTime.Now, "ddMMyy") + Alfa("", 8) + "MX" +
+                Num(_banco.Codigo, 3) + Alfa("BRADESCO", 15) + Data(agora, "ddMMyy") + Alfa("", 8) + "MX" +
                 Num(_numeroArquivoRemessa, 7) + Alfa("", 277) + Num(1, 6)
             };
             foreach (var b in boletos)
@@ -74,7 +75,7 @@ namespace BoletoNetCore
             }
         }
 
-        private List<string> Cnab240(Boletos boletos)
+        private List<string> Cnab240(Boletos boletos, DateTime agora)
         {
             var beneficiario = _banco.Beneficiario;
             var conta = beneficiario.ContaBancaria;
@@ -85,9 +86,9 @@ namespace BoletoNetCore
             var linhas = new List<string>
             {
                 banco + "00000" + Alfa("", 9) + inscricao + Num(beneficiario.CPFCNPJ, 14) + empresa + Alfa("BRADESCO", 30) +
-                Alfa("", 10) + "1" + Data(DateTime.Now, "ddMMyyyyHHmmss") + Num(_numeroArquivoRemessa, 6) + "08400000" + Alfa("", 69),
+                Alfa("", 10) + "1" + Data(agora, "ddMMyyyyHHmmss") + Num(_numeroArquivoRemessa, 6) + "08400000" + Alfa("", 69),
                 banco + "00011R01  042 " + inscricao + Num(beneficiario.CPFCNPJ, 15) + empresa + Alfa("", 80) +
-                Num(_numeroArquivoRemessa, 8) + Data(DateTime.Now, "ddMMyyyy") + Num(0, 8) + Alfa("", 33)
+                Num(_numeroArquivoRemessa, 8) + Data(agora, "ddMMyyyy") + Num(0, 8) + Alfa("", 33)
             };
             var segmento = 0;
             string Segmento(string tipo) => banco + "00013" + Num(++segmento, 5) + tipo + " 01";

@@ -55,11 +55,13 @@ namespace BoletoNetCore
             string linha;
             while ((linha = leitor.ReadLine()) != null)
             {
+                // CNAB400: registros de detalhe (tipo 1); CNAB240: segmentos (tipo 3) T e U.
+                var segmento = cnab400 || linha.Length < 240 || linha[7] != '3' ? ' ' : linha[13];
                 if (cnab400 && linha.StartsWith("1"))
                     boletos.Add(Detalhe400(linha));
-                else if (!cnab400 && linha.Length >= 240 && linha[7] == '3' && linha[13] == 'T')
+                else if (segmento == 'T')
                     boletos.Add(SegmentoT(linha));
-                else if (!cnab400 && linha.Length >= 240 && linha[7] == '3' && linha[13] == 'U' && boletos.Count > 0)
+                else if (segmento == 'U' && boletos.Count > 0)
                     SegmentoU(boletos[boletos.Count - 1], linha);
             }
             return boletos;

@@ -112,11 +112,12 @@ namespace BoletoNetCore
             var fator = dias < 10000 ? dias : (dias - 10000) % 9000 + 1000;
             var valor = Formato.Valor(ValorTitulo, 10);
             var campoLivre = conta.Agencia + carteira + nossoNumero + conta.Conta + "0";
-            var semDigito = Formato.Num(Banco.Codigo, 3) + CodigoMoeda + Formato.Num(fator, 4) + valor + campoLivre;
+            var codigoBanco = Formato.Num(Banco.Codigo, 3);
+            var semDigito = codigoBanco + CodigoMoeda + Formato.Num(fator, 4) + valor + campoLivre;
             resto = SomaPesos(semDigito, 9) % 11;
             var digito = resto == 0 || resto == 1 || resto == 10 ? 1 : 11 - resto;
 
-            CodigoBarra.CodigoBanco = Formato.Num(Banco.Codigo, 3);
+            CodigoBarra.CodigoBanco = codigoBanco;
             CodigoBarra.Moeda = CodigoMoeda;
             CodigoBarra.FatorVencimento = fator;
             CodigoBarra.ValorDocumento = valor;

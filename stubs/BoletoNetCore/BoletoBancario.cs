@@ -45,9 +45,10 @@ namespace BoletoNetCore
             var beneficiario = b.Banco.Beneficiario;
             var conta = beneficiario.ContaBancaria;
             var linha = b.CodigoBarra.LinhaDigitavel;
+            var codigoBanco = $"<td class=\"bc\">{b.Banco.Codigo:000}-{H(b.Banco.Digito)}</td>";
             var cabecalho = "<table class=\"h\"><tr><td>" +
                 (string.IsNullOrEmpty(urlImagemLogo) ? "" : $"<img class=\"logo\" src=\"{H(urlImagemLogo)}\">") +
-                $"</td><td class=\"bc\">{b.Banco.Codigo:000}-{H(b.Banco.Digito)}</td><td class=\"ld\">" +
+                "</td>" + codigoBanco + "<td class=\"ld\">" +
                 (convertLinhaDigitavelToImage ? ImagemSvg(linha) : H(linha)) + "</td></tr></table>";
 
             var nomeBeneficiario = H(beneficiario.Nome) + (beneficiario.MostrarCNPJnoBoleto ? " - CPF/CNPJ: " + H(beneficiario.CPFCNPJ) : "");
@@ -104,7 +105,7 @@ namespace BoletoNetCore
             if (OcultarReciboPagador)
                 html.Append(ficha);
             else if (FormatoCarne)
-                html.Append("<table class=\"carne\"><tr><td class=\"canhoto\">" + $"<table class=\"h\"><tr><td class=\"bc\">{b.Banco.Codigo:000}-{H(b.Banco.Digito)}</td></tr></table>" +
+                html.Append("<table class=\"carne\"><tr><td class=\"canhoto\">" + "<table class=\"h\"><tr>" + codigoBanco + "</tr></table>" +
                     string.Concat(recibo.Select(c => Linha(c))) + "<div class=\"rodape\">Recibo do Pagador</div></td><td>" + ficha + "</td></tr></table>");
             else
                 html.Append(cabecalho + Linha(recibo.Take(3).ToArray()) + Linha(recibo.Skip(3).ToArray()) +
