@@ -396,7 +396,7 @@ namespace MetodosBoletosNetCoreVFP
                 // caller asked for it.
                 if (File.Exists(arquivoPDF) && _impressaoExecutarArquivoPDF)
                 {
-                    Process.Start(arquivoPDF);
+                    Process.Start(new ProcessStartInfo(arquivoPDF) { UseShellExecute = true });
                 }
             }
             catch (Exception ex)

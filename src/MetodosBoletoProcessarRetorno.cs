@@ -36,8 +36,7 @@ namespace MetodosBoletosNetCoreVFP
         private MetodosBoletoBeneficiario _metodosBoletoCedente = new MetodosBoletoBeneficiario();
         private List<MetodosBoleto> metodosBoletos = new List<MetodosBoleto>();
         /// <summary>
-        /// This list is never cleared, so calling ProcessarArquivoRetorno twice on the same object
-        /// appends the second file's records after the first.
+        /// Cleared on each ProcessarArquivoRetorno call, so it holds only the last file's records.
         /// </summary>
         private List<MetodosBoletoRetorno> metodosBoletosRetorno = new List<MetodosBoletoRetorno>();
 
@@ -78,8 +77,7 @@ namespace MetodosBoletosNetCoreVFP
             set { _variasCarteiras = value; }
         }
         /// <summary>
-        /// Replaced only when at least one record is read. On an empty file it keeps its previous
-        /// value, which is null on the first call.
+        /// Replaced on each call; null when the file has no records.
         /// </summary>
         public MetodosBoletoRetorno[] OcorrenciasCobranca
         {
@@ -183,9 +181,10 @@ namespace MetodosBoletosNetCoreVFP
             var arquivoRetorno = new BoletoNetCore.ArquivoRetorno(_banco, (BoletoNetCore.TipoArquivo)_tipoArquivoRetorno, _variasCarteiras);
             // FileMode.Open fails if the file disappears between the existence check and this
             // call.
-            using (var fs = new FileStream(_arquivoRetorno, FileMode.Open))
+            using (var fs = new FileStream(_arquivoRetorno, FileMode.Open, FileAccess.Read))
             {
                 var boletos = arquivoRetorno.LerArquivoRetorno(fs);
+                metodosBoletosRetorno.Clear();
 
                 // The header-style properties come from the first record only. With no records
                 // they keep whatever values they had before.
@@ -342,8 +341,7 @@ namespace MetodosBoletosNetCoreVFP
                         }
                     });
                 }
-                // The count follows the accumulated list, so it includes records from earlier
-                // calls on the same object.
+                // The count and the array hold this file's records only.
                 if (metodosBoletosRetorno.Any())
                 {
                     _numeroOcorrenciasCobranca = metodosBoletosRetorno.Count();
@@ -352,6 +350,7 @@ namespace MetodosBoletosNetCoreVFP
                 else
                 {
                     _numeroOcorrenciasCobranca = 0;
+                    _ocorrenciasCobranca = null;
                 }
 
 

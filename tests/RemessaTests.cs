@@ -150,4 +150,29 @@ public class RemessaTests
         oculta.GerarBoletos();
         Assert.DoesNotContain("Cobrar juros", File.ReadAllText(oculta.ImpressaoArquivoBoletoHtml));
     }
+
+    [Fact]
+    public void Acao2AbreOPdfComOProgramaDoSistemaQuandoPedido()
+    {
+        // Um xdg-open de teste anota o arquivo que recebe.
+        var anotado = Path.Combine(_pasta, "aberto.txt");
+        var programa = Path.Combine(Directory.CreateDirectory(Path.Combine(_pasta, "bin")).FullName, "xdg-open");
+        File.WriteAllText(programa, $"#!/bin/sh\necho \"$1\" > {anotado}.tmp && mv {anotado}.tmp {anotado}\n");
+        File.SetUnixFileMode(programa, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        var path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", Path.GetDirectoryName(programa) + ":" + path);
+        try
+        {
+            var remessa = Remessa(2, Boleto("1"));
+            remessa.ImpressaoExecutarArquivoPDF = true;
+            remessa.GerarBoletos();
+            for (var i = 0; i < 50 && !File.Exists(anotado); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Equal(remessa.ImpressaoArquivoBoletoPdf, File.ReadAllText(anotado).Trim());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+        }
+    }
 }

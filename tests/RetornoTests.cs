@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using MetodosBoletosNetCoreVFP;
 using Xunit;
 
@@ -54,6 +55,16 @@ public class RetornoTests
             (entrada.NossoNumeroFormatado, entrada.CodigoOcorrenciaAuxiliar, entrada.DescricaoOcorrencia, entrada.ValorTitulo));
         // Sem data de crédito no arquivo, vale a data da ocorrência.
         Assert.Equal(new DateTime(2026, 12, 2), entrada.DataCredito);
+
+        // Um segundo arquivo no mesmo objeto traz só as suas ocorrências; um vazio, nenhuma.
+        retorno.ArquivoRetorno = Arquivo(Registro(400, (1, "02RETORNO01COBRANCA"), (77, "237BRADESCO")),
+            Registro(400, (1, "1"), (22, "009"), (71, "00000000003"), (109, "02021226NF3"), (147, "3101270000000030000")),
+            Registro(400, (1, "9")));
+        retorno.ProcessarArquivoRetorno();
+        Assert.Equal((1, "NF3"), (retorno.NumeroOcorrenciasCobranca, retorno.OcorrenciasCobranca.Single().Boleto.NumeroDocumento));
+        retorno.ArquivoRetorno = Arquivo(Registro(400, (1, "02RETORNO01COBRANCA"), (77, "237BRADESCO")), Registro(400, (1, "9")));
+        retorno.ProcessarArquivoRetorno();
+        Assert.Equal((0, null), (retorno.NumeroOcorrenciasCobranca, retorno.OcorrenciasCobranca));
     }
 
     [Fact]
