@@ -35,8 +35,9 @@ public class RetornoTests
     [Fact]
     public void LeCnab400ComLiquidacaoEEntradaConfirmada()
     {
+        var cabecalho = Registro(400, (1, "02RETORNO01COBRANCA"), (77, "237BRADESCO"));
         var retorno = Retorno(Arquivo(
-            Registro(400, (1, "02RETORNO01COBRANCA"), (77, "237BRADESCO")),
+            cabecalho,
             Registro(400, (1, "1"), (22, "009"), (71, "000000000011"), (109, "06150127NF1"), (147, "311226000000001000023701234"),
                 (176, "0000000000150"), (254, "0000000010000"), (296, "160127"), (319, "00")),
             Registro(400, (1, "1"), (22, "006"), (71, "00000000002P"), (109, "02021226NF2"), (147, "3101270000000020000")),
@@ -57,12 +58,12 @@ public class RetornoTests
         Assert.Equal(new DateTime(2026, 12, 2), entrada.DataCredito);
 
         // Um segundo arquivo no mesmo objeto traz só as suas ocorrências; um vazio, nenhuma.
-        retorno.ArquivoRetorno = Arquivo(Registro(400, (1, "02RETORNO01COBRANCA"), (77, "237BRADESCO")),
+        retorno.ArquivoRetorno = Arquivo(cabecalho,
             Registro(400, (1, "1"), (22, "009"), (71, "00000000003"), (109, "02021226NF3"), (147, "3101270000000030000")),
             Registro(400, (1, "9")));
         retorno.ProcessarArquivoRetorno();
         Assert.Equal((1, "NF3"), (retorno.NumeroOcorrenciasCobranca, retorno.OcorrenciasCobranca.Single().Boleto.NumeroDocumento));
-        retorno.ArquivoRetorno = Arquivo(Registro(400, (1, "02RETORNO01COBRANCA"), (77, "237BRADESCO")), Registro(400, (1, "9")));
+        retorno.ArquivoRetorno = Arquivo(cabecalho, Registro(400, (1, "9")));
         retorno.ProcessarArquivoRetorno();
         Assert.Equal((0, null), (retorno.NumeroOcorrenciasCobranca, retorno.OcorrenciasCobranca));
     }
