@@ -357,6 +357,7 @@ namespace MetodosBoletosNetCoreVFP
             }
 
         }
+
+        #endregion
     }
-    #endregion
 }
