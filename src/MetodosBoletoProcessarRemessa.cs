@@ -358,24 +358,24 @@ namespace MetodosBoletosNetCoreVFP
                 foreach (Boleto boleto in boletos)
                 {
 
-                    var _boletoBancario = new BoletoNetCore.BoletoBancario();
-                    _boletoBancario.Boleto = boleto;
-                    _boletoBancario.FormatoCarne = _metodosBoletoImpressao.FormatoCarne;
-                    _boletoBancario.OcultarInstrucoes = _metodosBoletoImpressao.OcultarInstrucoes;
-                    _boletoBancario.MostrarComprovanteEntrega = _metodosBoletoImpressao.MostrarComprovanteEntrega;
-                    _boletoBancario.MostrarEnderecoBeneficiario = _metodosBoletoImpressao.MostrarEnderecoBeneficiario;
-                    _boletoBancario.ExibirDemonstrativo = _metodosBoletoImpressao.ExibirDemonstrativo;
-                    _boletoBancario.MostrarCodigoCarteira = _metodosBoletoImpressao.MostrarCodigoCarteira;
-                    _boletoBancario.MostrarComprovanteEntregaLivre = _metodosBoletoImpressao.MostrarComprovanteEntregaLivre;
-                    _boletoBancario.OcultarEnderecoPagador = _metodosBoletoImpressao.OcultarEnderecoPagador;
-                    _boletoBancario.OcultarReciboPagador = _metodosBoletoImpressao.OcultarReciboPagador;
-                    _boletoBancario.MostrarContraApresentacaoNaDataVencimento = _metodosBoletoImpressao.MostrarContraApresentacaoNaDataVencimento;
+                    var boletoBancario = new BoletoNetCore.BoletoBancario();
+                    boletoBancario.Boleto = boleto;
+                    boletoBancario.FormatoCarne = _metodosBoletoImpressao.FormatoCarne;
+                    boletoBancario.OcultarInstrucoes = _metodosBoletoImpressao.OcultarInstrucoes;
+                    boletoBancario.MostrarComprovanteEntrega = _metodosBoletoImpressao.MostrarComprovanteEntrega;
+                    boletoBancario.MostrarEnderecoBeneficiario = _metodosBoletoImpressao.MostrarEnderecoBeneficiario;
+                    boletoBancario.ExibirDemonstrativo = _metodosBoletoImpressao.ExibirDemonstrativo;
+                    boletoBancario.MostrarCodigoCarteira = _metodosBoletoImpressao.MostrarCodigoCarteira;
+                    boletoBancario.MostrarComprovanteEntregaLivre = _metodosBoletoImpressao.MostrarComprovanteEntregaLivre;
+                    boletoBancario.OcultarEnderecoPagador = _metodosBoletoImpressao.OcultarEnderecoPagador;
+                    boletoBancario.OcultarReciboPagador = _metodosBoletoImpressao.OcultarReciboPagador;
+                    boletoBancario.MostrarContraApresentacaoNaDataVencimento = _metodosBoletoImpressao.MostrarContraApresentacaoNaDataVencimento;
                     // Each slip is wrapped in its own block with a page break after it, so every
                     // slip starts on a new PDF page.
                     sb.Append("<div style=\"page-break-after: always;\">");
                     // The line-to-image flag and the logo URL apply the same way to every slip in
                     // the batch.
-                    sb.Append(_boletoBancario.MontaHtmlEmbedded(_converterLinhaDigitalParaImagem, false, _urlLogoBeneficiario));
+                    sb.Append(boletoBancario.MontaHtmlEmbedded(_converterLinhaDigitalParaImagem, false, _urlLogoBeneficiario));
                     sb.Append("</div>");
                 }
                 string htmlBoletoCompleto = sb.ToString();
